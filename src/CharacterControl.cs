@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vectrosity;
 using UnityEngine.UI;
 
 public class CharacterControl : MonoBehaviour {

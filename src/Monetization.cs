@@ -51,10 +51,20 @@ public class Monetization : MonoBehaviour {
 		Admob.initRewardedVideoAd("YOUR_ADMOB_REWARDED_AD_UNIT_ID");
 		Admob.loadRewardedVideoAd ();
 		Admob.loadInterstitialAd();
+		Admob.rewardedVideoAd.Call("setRewardedVideoAdListener", new RewardedVideoListener(OnVideoAdStateChanged));
+		StartCoroutine(LoadServices());
 	}
 	#region Payments
 
 	public void NoAdsPayment(){
+		if (UM_InAppPurchaseManager.instance.IsConnected) {
+			UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += OnPurchaseFlowFinishedAction;
+			UM_InAppPurchaseManager.instance.Purchase("NoAds");
+		}
+		else {
+			UM_InAppPurchaseManager.OnBillingConnectFinishedAction += OnBillingConnectFinishedAction;
+			UM_InAppPurchaseManager.instance.Connect();
+		}
 	}
 
 	void OnBillingConnectFinishedAction (UM_BillingConnectionResult result) {
