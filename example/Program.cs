@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -38,7 +39,7 @@ public static class Host
         switch (words.FirstOrDefault())
         {
             case "tap":
-                Engine.Tap(new Vector3(540, words.Length > 1 ? float.Parse(words[1]) : 300, 0));
+                Engine.Tap(new Vector3(540, words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 300, 0));
                 break;
             case "key":
                 Engine.Key(words[1]);
@@ -50,7 +51,7 @@ public static class Host
                 Touch(words[1]);
                 break;
             case "wait":
-                for (int i = 0; i < Math.Round(double.Parse(words[1]) * 60) - 1 && !Engine.quit; i++)
+                for (int i = 0; i < Math.Round(double.Parse(words[1], CultureInfo.InvariantCulture) * 60) - 1 && !Engine.quit; i++)
                     Engine.Frame();
                 break;
             default:

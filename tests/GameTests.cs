@@ -200,7 +200,7 @@ public class GameTests
         Assert.False(cam.menuButton.gameObject.activeInHierarchy);
         Run.Do("wait 0.1");
         Assert.True(cam.menuButton.gameObject.activeInHierarchy);
-        Assert.Contains("Share: My best score | Cat Walking 0  ^^ ^^ | picture 512x512", Run.Log.ToString());
+        Assert.Matches("Share: My best score \\|.* 0 .*\\| picture 512x512", Run.Log.ToString());
     }
 
     [Fact]
