@@ -64,17 +64,18 @@ public static class Host
     /// <summary>A UI button: the message goes to the object that holds that public handler.</summary>
     static void Click(string handler, string arg)
     {
-        var target = Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<Component>().FirstOrDefault(b => b.GetType().GetMethod(handler) != null);
-        if (target == null)
+        var target = Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<Component>()
+            .Select(b => (behaviour: b, method: b.GetType().GetMethod(handler))).FirstOrDefault(t => t.method != null);
+        if (target.method == null)
         {
             Console.WriteLine("no button for " + handler);
             return;
         }
-        var parameter = target.GetType().GetMethod(handler).GetParameters().FirstOrDefault()?.ParameterType;
+        var parameter = target.method.GetParameters().FirstOrDefault()?.ParameterType;
         object value = parameter == typeof(GameObject)
             ? Camera.main.GetComponent<CamControl>().petPrefabs.FirstOrDefault(p => p.name == arg)
             : parameter == null ? null : Object.FindObjectsOfType(parameter).FirstOrDefault(o => o.name == arg);
-        target.gameObject.SendMessage(handler, value);
+        target.behaviour.gameObject.SendMessage(handler, value);
     }
 
     /// <summary>The pet touches the nearest live object with that tag.</summary>

@@ -43,11 +43,11 @@ public static class Scene
         cam.soundIcon = Picture("SoundIcon", null);
         cam.petUnlockIcon = Picture("PetUnlockIcon", null);
         cam.gameTitle = UI("Title");
-        cam.menuButton = Animated("Menu", "MenuShow");
-        cam.newBest = Animated("NewBest", "NewBestShow");
-        cam.newCharacter = Animated("NewCharacter", "NewCharacterShow");
-        cam.petButton = Animated("PetButton", "PetButtonBlink").gameObject;
-        var rewarded = Animated("RewardedButton", "VideoRewardButtonShow").gameObject;
+        cam.menuButton = Animated(UI("Menu"), "MenuShow");
+        cam.newBest = Animated(UI("NewBest"), "NewBestShow");
+        cam.newCharacter = Animated(UI("NewCharacter"), "NewCharacterShow");
+        cam.petButton = Animated(UI("PetButton"), "PetButtonBlink").gameObject;
+        var rewarded = Animated(UI("RewardedButton"), "VideoRewardButtonShow").gameObject;
         rewarded.tag = "RewardedButton";
         cam.showRB = true;
         cam.disableButtonsForShare = new[] { cam.menuButton.gameObject, rewarded };
@@ -84,7 +84,7 @@ public static class Scene
         cam.strawberry = Prefab("Strawberry", "Strawberry");
         cam.strawberry.AddComponent<Strawberry>();
         cam.strawberry.AddComponent<AudioSource>();
-        cam.strawberry.AddComponent<Animation>().clip = Art<AnimationClip>("StrawberryTaken");
+        Animated(cam.strawberry, "StrawberryTaken");
         Object.Instantiate(cam.ground, new Vector3(0, -1, 0), Quaternion.identity);
     }
 
@@ -105,12 +105,9 @@ public static class Scene
         control.footFJoint.limits = control.footBJoint.limits = new JointAngleLimits2D { min = -30, max = 30 };
         control.downPosTr = Part(pet, "Down", 0.5f).transform;
         Part(pet, "Body", 1.5f).AddComponent<SpringJoint2D>().frequency = 5;
-        control.eyesAnimation = Part(pet, "Eyes", 2).AddComponent<Animation>();
-        control.eyesAnimation.clip = Art<AnimationClip>("EyesLook");
-        control.eyesCirclesAnimation = Part(pet, "EyesCircles", 2).AddComponent<Animation>();
-        control.eyesCirclesAnimation.clip = Art<AnimationClip>("EyesScale");
-        control.mouthAnimation = Part(pet, "Mouth", 1.8f).AddComponent<Animation>();
-        control.mouthAnimation.clip = Art<AnimationClip>("MouthOpen");
+        control.eyesAnimation = Animated(Part(pet, "Eyes", 2), "EyesLook");
+        control.eyesCirclesAnimation = Animated(Part(pet, "EyesCircles", 2), "EyesScale");
+        control.mouthAnimation = Animated(Part(pet, "Mouth", 1.8f), "MouthOpen");
         Part(pet, "Shadow", 0).AddComponent<Shadow>();
         Engine.Prefab(pet);
         return pet;
@@ -148,10 +145,10 @@ public static class Scene
         return picture;
     }
 
-    static Animation Animated(string name, string clip)
+    static Animation Animated(GameObject owner, string clip)
     {
-        var animation = UI(name).AddComponent<Animation>();
-        animation.clip = clip == null ? null : Art<AnimationClip>(clip);
+        var animation = owner.AddComponent<Animation>();
+        animation.clip = Art<AnimationClip>(clip);
         return animation;
     }
 
