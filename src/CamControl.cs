@@ -450,7 +450,7 @@ public class CamControl : MonoBehaviour
 		if(newCharSelected && charIsFall)
 			Play();
 
-		Destroy(petButton.animation);
+		petButton.animation.Stop();
 	}
 
 	public void Share()
@@ -594,6 +594,7 @@ public class CamControl : MonoBehaviour
 			if(numForUnl < allIconSprites.Length-1)
 			{
 				strawberrys = 0;
+				PlayerPrefs.SetInt("Strwb", strawberrys);
 				UnlockNewCharacter();
 				newCharacter.Play("ShowUnlocked");
 				petButton.animation.Play();

@@ -33,8 +33,8 @@ public class Localizer : MonoBehaviour {
 			string[] separatedByColon = langText[i].Split(new string[] {"="}, System.StringSplitOptions.RemoveEmptyEntries);
 			string h = separatedByColon[0];
 			// Keys need at least two characters and must be unique, since Remove(2) and dict.Add
-			// throw otherwise.
-			if (h.Remove(2) != "//") {
+			// throw otherwise. A line with no value is skipped.
+			if (separatedByColon.Length > 1 && h.Remove(2) != "//") {
 				dict.Add(separatedByColon[0].Trim(), separatedByColon[1].Trim());
 			}
 		}

@@ -128,6 +128,7 @@ public class Monetization : MonoBehaviour {
 			Time.timeScale = 1;
 			if (soundOff){
 				AudioListener.volume = 1; 
+				soundOff = false;
 			}
 			
 		}
@@ -135,6 +136,7 @@ public class Monetization : MonoBehaviour {
 			Time.timeScale = 1;
 			if (soundOff){
 				AudioListener.volume = 1; 
+				soundOff = false;
 			}
 		}
 	}
@@ -151,6 +153,7 @@ public class Monetization : MonoBehaviour {
 			Time.timeScale = 1;
 			if (soundOff){
 				AudioListener.volume = 1; 
+				soundOff = false;
 			}
 			// Whichever of hide or click comes first pays the reward; the other is ignored.
 			if (!rewardGived){
@@ -162,6 +165,7 @@ public class Monetization : MonoBehaviour {
 			Time.timeScale = 1;
 			if (soundOff){
 				AudioListener.volume = 1; 
+				soundOff = false;
 			}
 			if (!rewardGived){
 				Camera.main.GetComponent<CamControl>().GiveReward(videoReward);

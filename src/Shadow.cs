@@ -10,7 +10,7 @@ public class Shadow : MonoBehaviour {
 	private void Start () {
 		character = transform.parent;
 		minScale = transform.localScale.x;
-		offSet = transform.position.x;
+		offSet = transform.position.x - character.position.x;
 		defaultHeight = character.position.y;
 	}
 	private void Update () {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -236,7 +237,7 @@ public class GameTests
 
         CamControl.strawberrys = 12;
         Assert.Contains("DogSlot DogIcon", Run.Do("click RewardedButton"));
-        Assert.Equal((0, 1), (CamControl.strawberrys, PlayerPrefs.GetInt("Unlocked")));
+        Assert.Equal((0, 0, 1), (CamControl.strawberrys, PlayerPrefs.GetInt("Strwb"), PlayerPrefs.GetInt("Unlocked")));
     }
 
     [Fact]
@@ -285,6 +286,14 @@ public class GameTests
         try { Run.Launch(); }
         finally { CultureInfo.CurrentUICulture = culture; }
         Assert.Contains("PlayText: Jouer |", Run.Do("wait 0.1"));
+
+        var localizer = new GameObject("Localizer").AddComponent<Localizer>();
+        localizer.defaultLang = new TextAsset { text = "// Texts=key=text\r\nEmptyText=\n\r\nPlayText=Play\r\n" };
+        localizer.langs = new TextAsset[0];
+        localizer.allTexts = new Text[0];
+        localizer.gameObject.SendMessage("Awake");
+        Assert.Equal("Play", Localizer.GetText("PlayText"));
+        Assert.Null(Localizer.GetText("// Texts"));
     }
 
     [Fact]
@@ -317,7 +326,7 @@ public class GameTests
     [Fact]
     public void ShadowFollowsThePetOnTheGround()
     {
-        Run.Playing();
+        var cam = Run.Playing();
         Run.Do("tap", "wait 2");
         Run.Pet.position += new Vector3(0, 0.5f, 0);
         Run.Do("wait 0.1");
@@ -325,6 +334,11 @@ public class GameTests
         Assert.Equal(Run.Pet.position.x, shadow.position.x, 2);
         Assert.Equal(0, shadow.position.y);
         Assert.Equal(0.5f, shadow.localScale.x, 3);
+
+        foreach (var part in cam.petPrefabs[1].transform.GetComponentsInChildren<Transform>())
+            part.position += new Vector3(3, 0, 0);
+        Run.Do("click NewCharacter Dog", "wait 0.1");
+        Assert.Equal(Run.Pet.position.x, Run.Named("Shadow").Single().position.x, 2);
     }
 
     [Fact]

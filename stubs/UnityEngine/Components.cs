@@ -61,6 +61,7 @@ namespace UnityEngine
         public bool Play() => Play(clip?.name);
         public bool Play(string animation) { lastPlayed = animation; return true; }
         public AnimationState PlayQueued(string animation) { lastPlayed = animation; return this[animation]; }
+        public void Stop() => lastPlayed = null;
     }
 
     public class Renderer : Component
