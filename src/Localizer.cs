@@ -30,12 +30,12 @@ public class Localizer : MonoBehaviour {
 		}
 		for (int i = 0; i < langText.Length; i++) {
 			// Each line is key=value; a key starting with // marks a comment line.
-			string[] separatedByColon = langText[i].Split(new string[] {"="}, System.StringSplitOptions.RemoveEmptyEntries);
-			string h = separatedByColon[0];
+			string[] separatedByEquals = langText[i].Split(new string[] {"="}, System.StringSplitOptions.RemoveEmptyEntries);
+			string key = separatedByEquals[0];
 			// Keys need at least two characters and must be unique, since Remove(2) and dict.Add
 			// throw otherwise. A line with no value is skipped.
-			if (separatedByColon.Length > 1 && h.Remove(2) != "//") {
-				dict.Add(separatedByColon[0].Trim(), separatedByColon[1].Trim());
+			if (separatedByEquals.Length > 1 && key.Remove(2) != "//") {
+				dict.Add(separatedByEquals[0].Trim(), separatedByEquals[1].Trim());
 			}
 		}
 		for (int i = 0; i < allTexts.Length; i ++){
