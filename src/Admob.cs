@@ -130,9 +130,7 @@ public class Admob : MonoBehaviour {
 	}
 	
 	public static void requestLoadInterstitialAd(){
-		AndroidJavaClass AJPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject AJActivity = AJPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject builder = new AndroidJavaObject("com.google.android.gms.ads.AdRequest$Builder");;
+		AndroidJavaObject builder = new AndroidJavaObject("com.google.android.gms.ads.AdRequest$Builder");
 		AndroidJavaObject adReq = builder.Call <AndroidJavaObject>("build");
 		try {
 			// Setting the unit id again can throw; the error is logged and loading continues with
@@ -207,8 +205,7 @@ public class Admob : MonoBehaviour {
 	}	
 
 	public static void requestloadRewardedVideoAd(){
-		AndroidJavaObject builder;
-		builder = new AndroidJavaObject("com.google.android.gms.ads.AdRequest$Builder");
+		AndroidJavaObject builder = new AndroidJavaObject("com.google.android.gms.ads.AdRequest$Builder");
 		AndroidJavaObject  adReq = builder.Call <AndroidJavaObject> ("build");		
 		// Rewarded ads take the unit id on each load rather than once.
 		rewardedVideoAd.Call("loadAd", rewardedUID, adReq);

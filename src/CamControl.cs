@@ -179,8 +179,7 @@ public class CamControl : MonoBehaviour
 		allContentButtons[numForUnl].color = unlockedContentColor;
 		allContentButtons[numForUnl].GetComponent<Button>().enabled = true;
 
-		string petToSave = petPrefabs[numForUnl].name;
-		PlayerPrefs.SetString("CharacterName", petToSave);
+		PlayerPrefs.SetString("CharacterName", petPrefabs[numForUnl].name);
 		PlayerPrefs.SetString("SelectedSlot", allContentButtons[numForUnl].name);
 	}
 
@@ -206,7 +205,7 @@ public class CamControl : MonoBehaviour
 		GameObject tempChar = (GameObject)Instantiate(newChar);
 		character = tempChar.transform;
 		
-		string nameObj = character.name.Remove((character.name.Length-7));
+		string nameObj = character.name.Remove(character.name.Length-7);
 		PlayerPrefs.SetString("CharacterName", nameObj);
 	}
 
@@ -228,7 +227,7 @@ public class CamControl : MonoBehaviour
 	void Update()
 	{
 		if(character != null)
-			transform.position = new Vector3(character.transform.position.x, transform.position.y, transform.position.z);
+			transform.position = new Vector3(character.position.x, transform.position.y, transform.position.z);
 
 		strawbText.text = strawberrys.ToString();
 
@@ -297,7 +296,7 @@ public class CamControl : MonoBehaviour
 			{
 				lastObstSpawned = true;
 				GameObject tempObst = (GameObject) Instantiate(obstacle, (Vector2.right * (distPerPlatform*5 + spawnDist)), Quaternion.identity);
-				tempObst.transform.localScale = new Vector2((distPerPlatform), 0.8f);
+				tempObst.transform.localScale = new Vector2(distPerPlatform, 0.8f);
 				sortingOrder++;
 				tempObst.renderer.sortingOrder = sortingOrder;
 				spawnedObstacles.Add(tempObst);

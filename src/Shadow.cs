@@ -19,7 +19,7 @@ public class Shadow : MonoBehaviour {
 		                                 character.position.z);
 		transform.eulerAngles = Vector3.zero;
 		// Example: rising 0.5 above the start height subtracts 0.5 from the x scale.
-		float t = (defaultHeight - character.position.y)/1;
+		float t = defaultHeight - character.position.y;
 		transform.localScale = new Vector2(minScale + t, 1);
 	}
 }
