@@ -35,7 +35,7 @@ public class Localizer : MonoBehaviour {
 			// Keys need at least two characters and must be unique, since Remove(2) and dict.Add
 			// throw otherwise. A line with no value is skipped.
 			if (separatedByEquals.Length > 1 && key.Remove(2) != "//") {
-				dict.Add(separatedByEquals[0].Trim(), separatedByEquals[1].Trim());
+				dict.Add(key.Trim(), separatedByEquals[1].Trim());
 			}
 		}
 		for (int i = 0; i < allTexts.Length; i ++){
